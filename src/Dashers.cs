@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Dashers : MonoBehaviour
+{
+    public float speed = 10f;
+}
