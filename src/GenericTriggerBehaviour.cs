@@ -4,9 +4,17 @@
  * the physics callback.
  */
 using UnityEngine;
+using UnityEngine.Events;
 
 public partial class GenericTriggerBehaviour : MonoBehaviour
 {
+    [SerializeField] private UnityEvent onEnter;
+    [SerializeField] private UnityEvent onExit;
+
+    private void RunEnter() => onEnter.Invoke();
+
+    private void RunExit() => onExit.Invoke();
+
     private void OnTriggerEnter2D(Collider2D other)
     {
         if (other.gameObject.CompareTag("Player"))

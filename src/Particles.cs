@@ -1,5 +1,12 @@
 using UnityEngine;
 
+public enum ParticleType
+{
+    Dasher,
+    ResetDash,
+    Death
+}
+
 /// <summary>
 /// Kept across scene loads; any later copy removes itself so there is only ever one set of particle
 /// systems.

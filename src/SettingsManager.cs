@@ -10,6 +10,15 @@ using UnityEngine;
 using static UnityEngine.JsonUtility;
 using static UnityEngine.PlayerPrefs;
 
+public enum Setting
+{
+    ShowParticles,
+    ShowTrails,
+    ShowInstructions,
+    ForceFps,
+    Fps
+}
+
 [Serializable]
 public class Settings
 {

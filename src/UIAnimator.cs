@@ -3,7 +3,14 @@
  * animationType. Zoom scales the object in ten even steps spread over animationDuration.
  */
 using UnityEngine;
+using UnityEngine.UI;
 using System.Collections;
+
+public enum AnimationType
+{
+    Zoom,
+    Fade
+}
 
 public class UiAnimator : MonoBehaviour
 {
@@ -70,6 +77,15 @@ public class UiAnimator : MonoBehaviour
     
     IEnumerator Fade (bool fadeOut)
     {
-        yield return null;   
+        // Steps the image's alpha the way Zoom steps the scale: from 0 up to 0.9 when fading in, or
+        // from 1 down to 0.1 when fading out.
+        Image image = GetComponent<Image>();
+        for (int i = 0; i < 10; i++)
+        {
+            Color color = image.color;
+            color.a = fadeOut ? Mathf.Lerp(1f, 0f, i / 10f) : Mathf.Lerp(0f, 1f, i / 10f);
+            image.color = color;
+            yield return new WaitForSeconds(animationDuration / 10f);
+        }
     }
 }
