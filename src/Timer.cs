@@ -53,7 +53,6 @@ public class Timer : MonoBehaviour
         Level level = SaveLoadSystem.instance.Load(PlayerPrefs.GetInt("level"));
         time = level.time;
         timerText.text = "Move to start";
-        SetDisplay();
     }
 
     // Update is called once per frame
