@@ -32,14 +32,15 @@ public class MenuTests
     }
 
     [Fact]
-    public void ContinueLoadsTheMapAndQuitEndsTheGame()
+    public void QuitEndsTheGameAndContinueLoadsTheMap()
     {
         Scenes.Boot();
-        string output = Game.Output(() => Game.Click("Continue"));
-        Assert.Contains("Map", output);
-        Assert.False(Engine.quit);
         Game.Click("Quit");
         Assert.True(Engine.quit);
+        SaveLoadSystem.instance.SaveBlank();
+        PlayerPrefs.SetString("cameraPosition", "0,0,-10");
+        Game.Click("Continue");
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
