@@ -179,10 +179,12 @@ public class LevelTests
         Game.Place(76);
         CameraMovement camera = CameraMovement.instance;
         Assert.Equal(70, camera.fov);
-        Assert.True(camera.lockY);
+        Assert.Equal(-2, camera.min_y);
+        Assert.Equal(new Vector3(80, 2, -10), camera.moveToPos);
         Assert.Equal(new Color(0.1f, 0.1f, 0.2f), camera.targetColor);
+        Game.Place(84, -10);
         Engine.Wait(2);
-        Assert.Equal(2, camera.transform.position.y, 1);
+        Assert.Equal(-2, camera.transform.position.y, 1);
         Assert.Equal(70, Camera.main.fieldOfView, 0);
     }
 
