@@ -27,8 +27,7 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
-        internal Vector2 center => (Vector2)transform.position + offset;
+        internal Vector2 center => transform.position;
 
         /// <summary>The axis-aligned boxes of this shape near the area.</summary>
         internal abstract IEnumerable<Box> Boxes(Box area);
