@@ -32,6 +32,18 @@ public class MenuTests
     }
 
     [Fact]
+    public void FadeAnimationStepsTheImageAlphaUpInTenSteps()
+    {
+        Scenes.Boot();
+        GameObject confirm = System.Linq.Enumerable.First(Engine.objects, go => go.name == "ConfirmNewGame");
+        confirm.GetComponent<UiAnimator>().animationType = AnimationType.Fade;
+        Game.Click("NewGame");
+        Assert.Equal(0f, confirm.GetComponent<Image>().color.a);
+        Engine.Wait(0.7f);
+        Assert.Equal(0.9f, confirm.GetComponent<Image>().color.a, 3);
+    }
+
+    [Fact]
     public void QuitEndsTheGameAndContinueLoadsTheMap()
     {
         Scenes.Boot();
