@@ -49,9 +49,7 @@ public class CameraMovement : MonoBehaviour
         {
             transform.position = new Vector3(PlayerMovement.Instance.transform.position.x, PlayerMovement.Instance.transform.position.y, -10);
         }
-        // Integer division truncates to whole units, so the fade stops once both values reach the
-        // same whole number, e.g. 5.0 and 5.9 both give 5.
-        if(Mathf.RoundToInt(fov * 100)/100 != Mathf.RoundToInt(_camera.fieldOfView * 100)/100) {
+        if(Mathf.RoundToInt(fov * 100) != Mathf.RoundToInt(_camera.fieldOfView * 100)) {
             _camera.fieldOfView = Mathf.Lerp(_camera.fieldOfView, fov, 0.1f);
         }
         if (autoScroll)

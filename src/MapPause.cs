@@ -8,7 +8,7 @@ public class MapPause : MonoBehaviour
     [HideInInspector]
     public bool paused = false;
 
-    private void FixedUpdate()
+    private void Update()
     {
         // Escape is ignored while the side panel is hiding, so a single press closing it does not
         // also open the pause screen.

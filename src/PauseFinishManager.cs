@@ -258,6 +258,7 @@ public class PauseFinishManager : MonoBehaviour
             else
             {
                 timeBack.color = Color.white;
+                addValue = 0;
             }
             yield return new WaitForSecondsRealtime(.1f);
         }

@@ -154,8 +154,6 @@ public class PlayerMovement : MonoBehaviour
         if (_dashTime > 0)
         {
             _trail.emitting = true;
-            // Dash time is taken off twice per frame, so a 0.3 s water dash lasts about 0.15 s.
-            _dashTime -= Time.deltaTime;
             _dashTime -= Time.deltaTime;
             return;
         }

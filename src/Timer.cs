@@ -19,6 +19,7 @@ public class Timer : MonoBehaviour
         string text = "";
 
         // Output is hh:mm:ss.cc; e.g. 75.5 s gives "00:01:15.5" and is padded to "00:01:15.50".
+        time = Mathf.Round(time * 100) / 100;
         if (Mathf.FloorToInt((time / 3600)) < 10)
             text += "0";
         text += $"{Mathf.FloorToInt((time / 3600))}:";
@@ -27,8 +28,6 @@ public class Timer : MonoBehaviour
         text += $"{Mathf.FloorToInt((time / 60 % 60))}:";
         if (Mathf.FloorToInt((time % 60)) < 10)
             text += "0";
-        // Rounding to hundredths can show ".60" or "60" near a minute boundary, since the whole
-        // seconds were already floored.
         text += $"{(Mathf.Round(time % 60 * 100) / 100)}";
 
         while (text.Length < 11)

@@ -55,13 +55,13 @@ public class UiAnimator : MonoBehaviour
     IEnumerator Zoom (bool zoomOut)
     {
         // Each step waits animationDuration / 10, so 0.5 seconds gives 0.05 s per step. The scale
-        // moves by 0.1 per step, from 0 up to 0.9 when zooming in, or from 1 down to 0.1 when
+        // moves by 0.1 per step, from 0.1 up to 1 when zooming in, or from 0.9 down to 0 when
         // zooming out.
         if (zoomOut)
         {
             for (int i = 0; i < 10; i++)
             {
-                transform.localScale = Vector3.Lerp(Vector3.one, Vector3.zero, i / 10f);
+                transform.localScale = Vector3.Lerp(Vector3.one, Vector3.zero, (i + 1) / 10f);
                 yield return new WaitForSeconds(animationDuration / 10f);   
             }
         }
@@ -69,7 +69,7 @@ public class UiAnimator : MonoBehaviour
         {
             for (int i = 0; i < 10; i++)
             {
-                transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, i / 10f);
+                transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, (i + 1) / 10f);
                 yield return new WaitForSeconds(animationDuration / 10f);   
             }
         }
@@ -77,13 +77,13 @@ public class UiAnimator : MonoBehaviour
     
     IEnumerator Fade (bool fadeOut)
     {
-        // Steps the image's alpha the way Zoom steps the scale: from 0 up to 0.9 when fading in, or
-        // from 1 down to 0.1 when fading out.
+        // Steps the image's alpha the way Zoom steps the scale: from 0.1 up to 1 when fading in, or
+        // from 0.9 down to 0 when fading out.
         Image image = GetComponent<Image>();
         for (int i = 0; i < 10; i++)
         {
             Color color = image.color;
-            color.a = fadeOut ? Mathf.Lerp(1f, 0f, i / 10f) : Mathf.Lerp(0f, 1f, i / 10f);
+            color.a = fadeOut ? Mathf.Lerp(1f, 0f, (i + 1) / 10f) : Mathf.Lerp(0f, 1f, (i + 1) / 10f);
             image.color = color;
             yield return new WaitForSeconds(animationDuration / 10f);
         }

@@ -115,6 +115,13 @@ public class FinishTests
         Engine.Press(KeyCode.Escape);
         Game.Click("Continue");
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
+
+        PlayerMovement player = Game.Level();
+        Timer.instance.time = 130;
+        for (int i = 0; i < 11; i++) player.deathPositions.Add(Vector2.zero);
+        foreach (float x in new[] { 6f, 20f, 232f }) Game.Place(x);
+        Engine.Wait(14);
+        Assert.True(Game.Get<Slider>("Slider").value < 60);
     }
 
     [Fact]

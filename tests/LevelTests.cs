@@ -74,6 +74,8 @@ public class LevelTests
         Assert.True(Velocity.x > speed * 2.5f);
         Engine.Step();
         Assert.True(Game.Get<TrailRenderer>("Player").emitting);
+        Engine.Wait(0.22f);
+        Assert.True(Game.Get<TrailRenderer>("Player").emitting);
     }
 
     [Fact]
@@ -183,9 +185,10 @@ public class LevelTests
         Assert.Equal(new Vector3(80, 2, -10), camera.moveToPos);
         Assert.Equal(new Color(0.1f, 0.1f, 0.2f), camera.targetColor);
         Game.Place(84, -10);
+        Camera.main.fieldOfView = 80;
         Engine.Wait(2);
         Assert.Equal(-2, camera.transform.position.y, 1);
-        Assert.Equal(70, Camera.main.fieldOfView, 0);
+        Assert.Equal(70, Camera.main.fieldOfView, 1);
     }
 
     [Fact]
@@ -228,6 +231,7 @@ public class LevelTests
         Engine.Wait(1);
         Assert.Equal("00:00:01.00", text.text);
         Assert.Equal("01:01:05.50", Timer.instance.FormatTime(3665.5f));
+        Assert.Equal("00:04:10.00", Timer.instance.FormatTime(249.999f));
     }
 
     [Fact]

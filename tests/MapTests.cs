@@ -94,6 +94,10 @@ public class MapTests
     public void EscapePausesTheMapAndResumeOrMenuLeavesThePause()
     {
         Map();
+        Game.Click("Level0");
+        Engine.Press(KeyCode.Escape);
+        Assert.Null(Engine.Find("PauseScreen"));
+        Engine.Wait(0.3f);
         Engine.Press(KeyCode.Escape);
         Assert.NotNull(Engine.Find("PauseScreen"));
         Engine.Press(KeyCode.Escape);

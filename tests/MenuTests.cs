@@ -16,9 +16,9 @@ public class MenuTests
     {
         Scenes.Boot();
         Game.Click("NewGame");
-        Assert.Equal(0f, Game.Find("ConfirmNewGame").transform.localScale.x);
+        Assert.Equal(0.1f, Game.Find("ConfirmNewGame").transform.localScale.x, 3);
         Engine.Wait(0.7f);
-        Assert.Equal(0.9f, Game.Find("ConfirmNewGame").transform.localScale.x, 3);
+        Assert.Equal(1f, Game.Find("ConfirmNewGame").transform.localScale.x, 3);
         if (easyMode) Game.Click("EasyMode");
         Game.Click("Start");
 
@@ -38,9 +38,9 @@ public class MenuTests
         GameObject confirm = System.Linq.Enumerable.First(Engine.objects, go => go.name == "ConfirmNewGame");
         confirm.GetComponent<UiAnimator>().animationType = AnimationType.Fade;
         Game.Click("NewGame");
-        Assert.Equal(0f, confirm.GetComponent<Image>().color.a);
+        Assert.Equal(0.1f, confirm.GetComponent<Image>().color.a, 3);
         Engine.Wait(0.7f);
-        Assert.Equal(0.9f, confirm.GetComponent<Image>().color.a, 3);
+        Assert.Equal(1f, confirm.GetComponent<Image>().color.a, 3);
     }
 
     [Fact]
