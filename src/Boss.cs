@@ -46,7 +46,8 @@ public class Boss : MonoBehaviour
             transform.position = Vector2.MoveTowards(transform.position, _targetPosition, 0.5f);
         }
 
-        if (fire)
+        // Only a shown boss fires; Enable(false) hides it and holds its fire.
+        if (fire && enabled)
         {
             countdown -= Time.deltaTime;
             if (countdown < 0)

@@ -109,6 +109,9 @@ public class CameraResolution : MonoBehaviour
         Debug.Log("OnSceneLoaded: " + scene.name);
 
         camera = Camera.main;
-        RescaleCamera(true);
+        if(camera != null)
+        {
+            RescaleCamera(true);
+        }
     }
 }

@@ -70,7 +70,6 @@ public class CameraTrigger : MonoBehaviour
                 if (changeToDefault)
                 {
                     CameraMovement.instance.targetColor = CameraMovement.instance.defaultColor;
-                    return;
                 }
                 else
                     CameraMovement.instance.targetColor = color;

@@ -41,6 +41,12 @@ public class Earthquake : MonoBehaviour
     }
     public void Destruction()
     {
+        // A quake that is running or has run holds its copies of the untouched maps, so entering
+        // the start again keeps them and starts nothing.
+        if (cloneGround != null)
+        {
+            return;
+        }
         isEasyMode = SaveLoadSystem.instance.IsEasyMode();
 
         // Copies are taken before anything is broken; they are inactive so they neither collide
@@ -62,6 +68,11 @@ public class Earthquake : MonoBehaviour
     }
     public void PlayerDead()
     {
+        // Without copies, before a quake or after one is restored, there is nothing to restore.
+        if (cloneGround == null)
+        {
+            return;
+        }
         CameraMovement.instance.cameraShake = false;
         foreach (GameObject obj in generatedBlocks)
         {
@@ -97,8 +108,7 @@ public class Earthquake : MonoBehaviour
         groundMap.name = "Ground";
         easyDeathMap.name = "EasyDeath";
 
-        // The copies are used up here, so Destruction has to run again before another PlayerDead,
-        // or these fields point at destroyed objects.
+        // The copies are used up here; the next Destruction takes new ones.
         Destroy(cloneDeath);
         Destroy(cloneGround);
         Destroy(cloneEasyDeath);

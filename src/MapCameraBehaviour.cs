@@ -8,8 +8,9 @@ public class MapCameraBehaviour : MonoBehaviour
     private void Awake()
     {
         instance = this;
-        // Expects three comma-separated floats, "x,y,z", written with the invariant culture.
-        float[] cameraPosition = System.Array.ConvertAll(PlayerPrefs.GetString("cameraPosition").Split(','), s => float.Parse(s, CultureInfo.InvariantCulture));
+        // Expects three comma-separated floats, "x,y,z", written with the invariant culture; with
+        // none stored yet, the camera opens at the new-game start spot.
+        float[] cameraPosition = System.Array.ConvertAll(PlayerPrefs.GetString("cameraPosition", "-5,-10,-10").Split(','), s => float.Parse(s, CultureInfo.InvariantCulture));
         transform.position = new Vector3(cameraPosition[0], cameraPosition[1], cameraPosition[2]);
     }
 

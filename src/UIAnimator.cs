@@ -46,7 +46,9 @@ public class UiAnimator : MonoBehaviour
                     StartCoroutine(Fade(true));
                     break;
             }
-            gameObject.SetActive(false);
+            // The object stays active while the hide animation plays; the coroutine deactivates
+            // it at the end.
+            return;
         }
         gameObject.SetActive(active);
     }
@@ -64,6 +66,7 @@ public class UiAnimator : MonoBehaviour
                 transform.localScale = Vector3.Lerp(Vector3.one, Vector3.zero, (i + 1) / 10f);
                 yield return new WaitForSeconds(animationDuration / 10f);   
             }
+            gameObject.SetActive(false);
         }
         else
         {
@@ -86,6 +89,10 @@ public class UiAnimator : MonoBehaviour
             color.a = fadeOut ? Mathf.Lerp(1f, 0f, (i + 1) / 10f) : Mathf.Lerp(0f, 1f, (i + 1) / 10f);
             image.color = color;
             yield return new WaitForSeconds(animationDuration / 10f);
+        }
+        if (fadeOut)
+        {
+            gameObject.SetActive(false);
         }
     }
 }

@@ -26,7 +26,11 @@ public class BossTests
         Game.Place(130);
         Assert.False(Game.Get<SpriteRenderer>("Boss").enabled);
         Assert.Empty(Fireballs);
-        Engine.Wait(1);
+        for (int i = 0; i < 60; i++)
+        {
+            Engine.Step();
+            Assert.Empty(Fireballs);
+        }
         Assert.True(Vector2.Distance(boss.position, new Vector2(110, 12)) < 0.2f);
     }
 
@@ -117,6 +121,8 @@ public class BossTests
         Assert.Null(Game.Get<Tilemap>("Ground").GetTile(new Vector3Int(190, 2, 0)));
         Assert.Single(Engine.objects.Where(go => go.name == "StoneBrick(Clone)"));
         Assert.Equal(2, Game.Find("QuakeDeathArea").transform.position.y);
+        Game.Place(175);
+        Game.Place(180);
 
         Game.Place(205);
         Engine.Step();
@@ -125,5 +131,8 @@ public class BossTests
         Assert.NotNull(Game.Get<Tilemap>("Ground").GetTile(new Vector3Int(190, 2, 0)));
         Assert.NotNull(Game.Get<Tilemap>("Death").GetTile(new Vector3Int(188, 3, 0)));
         Assert.Equal(!easyMode, Engine.Find("EasyDeath") != null);
+        Game.Place(200);
+        Game.Place(205);
+        Assert.NotNull(Game.Get<Tilemap>("Ground").GetTile(new Vector3Int(190, 2, 0)));
     }
 }

@@ -1,3 +1,4 @@
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -189,6 +190,12 @@ public class LevelTests
         Engine.Wait(2);
         Assert.Equal(-2, camera.transform.position.y, 1);
         Assert.Equal(70, Camera.main.fieldOfView, 1);
+
+        typeof(CameraTrigger).GetField("changeToDefault", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Game.Get<CameraTrigger>("CameraZone"), true);
+        camera.autoScroll = true;
+        Game.Place(76);
+        Assert.Equal(camera.defaultColor, camera.targetColor);
+        Assert.False(camera.autoScroll);
     }
 
     [Fact]

@@ -32,15 +32,31 @@ public class MenuTests
     }
 
     [Fact]
-    public void FadeAnimationStepsTheImageAlphaUpInTenSteps()
+    public void FadeStepsTheAlphaInTenStepsAndHidingPlaysItsAnimationBeforeDeactivating()
     {
         Scenes.Boot();
         GameObject confirm = System.Linq.Enumerable.First(Engine.objects, go => go.name == "ConfirmNewGame");
-        confirm.GetComponent<UiAnimator>().animationType = AnimationType.Fade;
+        UiAnimator animator = confirm.GetComponent<UiAnimator>();
+        animator.animationType = AnimationType.Fade;
         Game.Click("NewGame");
         Assert.Equal(0.1f, confirm.GetComponent<Image>().color.a, 3);
         Engine.Wait(0.7f);
         Assert.Equal(1f, confirm.GetComponent<Image>().color.a, 3);
+
+        animator.SetActive(false);
+        Assert.True(confirm.activeSelf);
+        Assert.Equal(0.9f, confirm.GetComponent<Image>().color.a, 3);
+        Engine.Wait(0.7f);
+        Assert.False(confirm.activeSelf);
+        Assert.Equal(0f, confirm.GetComponent<Image>().color.a, 3);
+        animator.animationType = AnimationType.Zoom;
+        animator.SetActive(true);
+        Engine.Wait(0.7f);
+        animator.SetActive(false);
+        Assert.True(confirm.activeSelf);
+        Engine.Wait(0.7f);
+        Assert.False(confirm.activeSelf);
+        Assert.Equal(0f, confirm.transform.localScale.x, 3);
     }
 
     [Fact]

@@ -38,7 +38,7 @@ namespace UnityEngine
         private static float Key(KeyCode key, KeyCode other) => GetKey(key) || GetKey(other) ? 1 : 0;
     }
 
-    /// <summary>Kept in memory for one run; a missing key gives 0 or "".</summary>
+    /// <summary>Kept in memory for one run; a missing key gives 0, or "" unless a default is given.</summary>
     public static class PlayerPrefs
     {
         internal static readonly Dictionary<string, object> values = new();
@@ -46,7 +46,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => values[key] = value;
         public static int GetInt(string key) => values.TryGetValue(key, out object value) && value is int i ? i : 0;
         public static void SetString(string key, string value) => values[key] = value;
-        public static string GetString(string key) => values.TryGetValue(key, out object value) && value is string s ? s : "";
+        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object value) && value is string s ? s : defaultValue;
     }
 
     public static class JsonUtility
