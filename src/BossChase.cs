@@ -141,7 +141,6 @@ public class BossChase : MonoBehaviour
     /// </summary>
     IEnumerator Chase()
     {
-        var player = PlayerMovement.Instance.transform;
         Boss.instance.transform.position = initialLocation;
         speed = 0.1f;
         moving = true;

@@ -89,7 +89,6 @@ public class CameraMovement : MonoBehaviour
         // the player inside the min and max bounds.
         Vector3 pastPos = transform.position;
         Vector3 playerPos = PlayerMovement.Instance.transform.position;
-        Vector3 playerVelocity = PlayerMovement.Instance._rigidbody2D.velocity;
 
         Vector3 targetPosition = new Vector3(Mathf.Clamp(playerPos.x, min_x, max_x),Mathf.Clamp(playerPos.y, min_y, max_y), -10);
 

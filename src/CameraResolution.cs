@@ -27,7 +27,7 @@ public class CameraResolution : MonoBehaviour
             OnPreCull();
         }
 
-        float currentAspectRatio = (float)UnityEngine.Screen.width / (float)UnityEngine.Screen.height;
+        float currentAspectRatio = (float)UnityEngine.Screen.width / UnityEngine.Screen.height;
         // A ratio below 1 means the screen is narrower than the target: 1600x900 gives 1.7778 /
         // 1.8778 = about 0.947.
         currentAspectRatio /= targetAspectRatio;

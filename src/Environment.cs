@@ -49,12 +49,10 @@ public class Environment : MonoBehaviour
                 snowParticles.Add(snowParticleInstance);
             }
 
-            var tempList = snowParticles;
             foreach(GameObject x in snowParticles)
             {
                 x.transform.position += new Vector3(windDirection.x, windDirection.y, 0) * Time.deltaTime * 1.5f;
             }
-            snowParticles = tempList;
         }
         else
         {

@@ -74,7 +74,7 @@ public class PauseFinishManager : MonoBehaviour
         // Index 0 is bronze, 1 silver, 2 gold; FinishCount compares against index 2 first so the
         // best medal wins.
         passTimesSeconds = new float[] { LevelData.instance.bronzeTime, LevelData.instance.silverTime, LevelData.instance.goldTime };
-        passDeaths = new int[] { (int)LevelData.instance.bronzeDeaths, (int)LevelData.instance.silverDeaths, (int)LevelData.instance.goldDeaths };
+        passDeaths = new int[] { LevelData.instance.bronzeDeaths, LevelData.instance.silverDeaths, LevelData.instance.goldDeaths };
     }
 
     // Update is called once per frame

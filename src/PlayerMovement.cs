@@ -220,9 +220,8 @@ public class PlayerMovement : MonoBehaviour
             {
                 if (Input.GetAxisRaw("Vertical") > 0)
                 {
-                    float dashTime = _dashTime;
                     // Jumping in the first 0.1 s of a dash cancels the rest of that dash.
-                    if (dashTime > 0 && dashTime < 0.2f)
+                    if (_dashTime > 0 && _dashTime < 0.2f)
                     {
                         _dashTime = 0.0f;
                     }
@@ -318,9 +317,9 @@ public class PlayerMovement : MonoBehaviour
     {
         // Ground is tested around each child transform, not the player's center, so the children
         // act as foot probes.
-        foreach (var item in transform)
+        foreach (Transform item in transform)
         {
-            Collider2D[] colliders = Physics2D.OverlapCircleAll(((Transform)item).position, radius, groundLayer);
+            Collider2D[] colliders = Physics2D.OverlapCircleAll(item.position, radius, groundLayer);
             foreach (var collider in colliders)
             {
                 if (collider.gameObject != gameObject)
@@ -363,7 +362,7 @@ public class PlayerMovement : MonoBehaviour
                 }
                 // A dasher triggers only during an active dash that is not already dasher travel;
                 // just touching one does nothing.
-                return _dashTime > 0 && !_isDashering ? true : false;
+                return _dashTime > 0 && !_isDashering;
             }
         }
         return false;

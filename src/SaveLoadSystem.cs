@@ -39,13 +39,7 @@ public class SaveLoadSystem : MonoBehaviour
         // access fails.
         Save save = JsonUtility.FromJson<Save>(PlayerPrefs.GetString(prefName));
 
-        Level[] levels = save.levels;
-
-
-        levels[level] = new Level(completed, medal, new[] { Mathf.RoundToInt(checkpoint.x), Mathf.RoundToInt(checkpoint.y) }, alternateExit);
-
-
-        save.levels = levels;
+        save.levels[level] = new Level(completed, medal, new[] { Mathf.RoundToInt(checkpoint.x), Mathf.RoundToInt(checkpoint.y) }, alternateExit);
 
         PlayerPrefs.SetString(prefName, JsonUtility.ToJson(save));
     }
@@ -54,11 +48,7 @@ public class SaveLoadSystem : MonoBehaviour
     {
         Save save = JsonUtility.FromJson<Save>(PlayerPrefs.GetString(prefName));
 
-        Level[] levels = save.levels;
-
-        levels[level] = _level;
-
-        save.levels = levels;
+        save.levels[level] = _level;
 
         PlayerPrefs.SetString(prefName, JsonUtility.ToJson(save));
     }

@@ -20,15 +20,15 @@ public class Timer : MonoBehaviour
 
         // Output is hh:mm:ss.cc; e.g. 75.5 s gives "00:01:15.5" and is padded to "00:01:15.50".
         time = Mathf.Round(time * 100) / 100;
-        if (Mathf.FloorToInt((time / 3600)) < 10)
+        if (Mathf.FloorToInt(time / 3600) < 10)
             text += "0";
-        text += $"{Mathf.FloorToInt((time / 3600))}:";
-        if (Mathf.FloorToInt((time / 60 % 60)) < 10)
+        text += $"{Mathf.FloorToInt(time / 3600)}:";
+        if (Mathf.FloorToInt(time / 60 % 60) < 10)
             text += "0";
-        text += $"{Mathf.FloorToInt((time / 60 % 60))}:";
-        if (Mathf.FloorToInt((time % 60)) < 10)
+        text += $"{Mathf.FloorToInt(time / 60 % 60)}:";
+        if (Mathf.FloorToInt(time % 60) < 10)
             text += "0";
-        text += $"{(Mathf.Round(time % 60 * 100) / 100)}";
+        text += $"{Mathf.Round(time % 60 * 100) / 100}";
 
         while (text.Length < 11)
         {
