@@ -26,8 +26,7 @@ public class Fireball : MonoBehaviour
         if (seek)
         {
             Vector3 target = player.position - transform.position;
-            // Radians to degrees.
-            float angle = Mathf.Atan2(target.y, target.x) * 57.29578f;
+            float angle = Mathf.Atan2(target.y, target.x) * Mathf.Rad2Deg;
             var q = Quaternion.AngleAxis(angle, Vector3.forward);
             transform.rotation = Quaternion.Slerp(transform.rotation, q, Time.deltaTime * 5);
 

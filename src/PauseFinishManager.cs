@@ -334,7 +334,7 @@ public class PauseFinishManager : MonoBehaviour
             {
                 slider.fillRect.GetComponent<Image>().color = cGold;
                 // At 300 or more the bar is pinned full with gold on both sides of its range.
-                slider.value = 300;
+                slider.value = goldValue;
             }
             else
             {
