@@ -96,16 +96,16 @@ public class BossChase : MonoBehaviour
         // is cleared.
         if (moving)
         {
-            var pos = Boss.instance.transform;
+            var boss = Boss.instance.transform;
             if (movingX)
             {
                 // speed is a per-frame step with no deltaTime, so the movement rate follows the
                 // frame rate.
-                pos.position = Vector2.MoveTowards(pos.position, new Vector2(target, pos.position.y), speed);
+                boss.position = Vector2.MoveTowards(boss.position, new Vector2(target, boss.position.y), speed);
             }
             else
             {
-                pos.position = Vector2.MoveTowards(pos.position, new Vector2(pos.position.x, target), speed);
+                boss.position = Vector2.MoveTowards(boss.position, new Vector2(boss.position.x, target), speed);
             }
         }
     }

@@ -19,48 +19,48 @@ public class DrawDeaths : MonoBehaviour
     {
         Vector2[] deathPos = PlayerMovement.Instance.deathPositions.ToArray();
 
-        List<Vector2Int> newPosArr = new List<Vector2Int>();
-        List<DeathPosition> positionAndIndex = new List<DeathPosition>();
+        List<Vector2Int> roundedPositions = new List<Vector2Int>();
+        List<DeathPosition> positionAndCount = new List<DeathPosition>();
 
         foreach (Vector2 x in deathPos)
         {
-            newPosArr.Add(new Vector2Int(Mathf.RoundToInt(x.x), Mathf.RoundToInt(x.y)));
+            roundedPositions.Add(new Vector2Int(Mathf.RoundToInt(x.x), Mathf.RoundToInt(x.y)));
         }
-        foreach (Vector2Int x in newPosArr)
+        foreach (Vector2Int x in roundedPositions)
         {
             bool already = false;
             Vector3Int pos = new Vector3Int(x.x, x.y, 0);
-            foreach (DeathPosition y in positionAndIndex)
+            foreach (DeathPosition y in positionAndCount)
             {
                 if (y.position == pos)
                 {
-                    y.currentIndex++;
+                    y.count++;
                     already = true;
                 }
             }
             if (!already)
             {
-                positionAndIndex.Add(new DeathPosition(pos, 1));
+                positionAndCount.Add(new DeathPosition(pos, 1));
             }
         }
-        foreach (DeathPosition x in positionAndIndex)
+        foreach (DeathPosition x in positionAndCount)
         {
             tilemap.SetTile(x.position, whiteTile);
             tilemap.SetTileFlags(x.position, TileFlags.None);
-            // currentIndex is a float, so this is a real fraction: 2 of 8 deaths gives 0.25. It is
+            // count is a float, so this is a real fraction: 2 of 8 deaths gives 0.25. It is
             // always at most 1.
-            tilemap.SetColor(x.position, gradient.Evaluate(x.currentIndex / deathPos.Length));
+            tilemap.SetColor(x.position, gradient.Evaluate(x.count / deathPos.Length));
         }
     }
 
     private class DeathPosition
     {
         public Vector3Int position;
-        public float currentIndex;
-        public DeathPosition(Vector3Int position, float currentIndex)
+        public float count;
+        public DeathPosition(Vector3Int position, float count)
         {
             this.position = position;
-            this.currentIndex = currentIndex;
+            this.count = count;
         }
     }
 }

@@ -113,25 +113,25 @@ public class LevelLoader : MonoBehaviour
         {
             xp += 20;
         }
-        int cobl = 0;
+        int collectedCount = 0;
         foreach (GameObject x in collectables)
         {
             if (x.GetComponent<Collectable>().collected)
             {
-                cobl++;
+                collectedCount++;
             }
         }
         // Only counts of 1 to 3 score; a level with more than three collectables that are all
         // collected gets nothing here.
-        if (cobl == 3)
+        if (collectedCount == 3)
         {
             xp += 100;
         }
-        else if (cobl == 2)
+        else if (collectedCount == 2)
         {
             xp += 50;
         }
-        else if (cobl == 1)
+        else if (collectedCount == 1)
         {
             xp += 20;
         }

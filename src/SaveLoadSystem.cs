@@ -82,13 +82,13 @@ public class SaveLoadSystem : MonoBehaviour
     {
         List<Level> lvlList = new();
 
-        Save levels = new(false, new Level[0]);
+        Save save = new(false, new Level[0]);
         for (int i = 0; i < 30; i++)
         {
             lvlList.Add(new Level(false, Medals.None, new int[2]));
         }
-        levels.levels = lvlList.ToArray();
-        PlayerPrefs.SetString(prefName, JsonUtility.ToJson(levels));
+        save.levels = lvlList.ToArray();
+        PlayerPrefs.SetString(prefName, JsonUtility.ToJson(save));
     }
 
     public void SetEasyMode(bool isEasyMode)

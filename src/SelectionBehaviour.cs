@@ -49,7 +49,7 @@ public class SelectionBehaviour : MonoBehaviour
         }
     }
 
-    public void SetData(string _title, string _description, string _start, int _index)
+    public void SetData(string _title, string _description, string _level, int _index)
     {
         // Remembers the selected level index.
         PlayerPrefs.SetInt("level", _index);
@@ -60,7 +60,7 @@ public class SelectionBehaviour : MonoBehaviour
         start.onClick.RemoveAllListeners();
         start.onClick.AddListener(delegate
         {
-            StartLevel(_start);
+            StartLevel(_level);
         });
         // A medal value outside the listed cases leaves the sprite as it was.
         switch (SaveLoadSystem.instance.Load(_index).medal)
